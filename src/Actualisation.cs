@@ -133,6 +133,7 @@ namespace Logiciel
             this.ShowIcon = false;
             this.Text = " - Actualisations / Révisions";
             this.Load += new System.EventHandler(this.Actualisation_Load);
+            this.Resize += new System.EventHandler(this.Actualisation_Resize);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.ResumeLayout(false);
         }
@@ -165,9 +166,10 @@ namespace Logiciel
             for (int i = 0; i < m_Rows; i++)
             {
                 this.dataGridView1[m_Column - 1, i].Value = new object();
-                this.dataGridView1[m_Column - 1, i].Value = 0;
+                this.dataGridView1[m_Column - 1, i].Value = "0";
             }
             m_Ready = true;
+            this.dataGridView1.Invalidate();
         }
 
         private void button2_Click(object sender, EventArgs e)//remove a révision
@@ -177,6 +179,7 @@ namespace Logiciel
                 m_Column--;
                 this.dataGridView1.Columns.RemoveAt(m_Column);
                 Actualize();
+                this.dataGridView1.Invalidate();
             }
         }
 
@@ -260,7 +263,7 @@ namespace Logiciel
                 for (int k = 0; k < ro; k++)
                 {
                     this.dataGridView1[m_Column - 1, k].Value = new object();
-                    this.dataGridView1[m_Column - 1, k].Value = 0;
+                    this.dataGridView1[m_Column - 1, k].Value = "0";
                 }
             }
             for (int j = 0; j < ro; j++)
@@ -289,6 +292,8 @@ namespace Logiciel
 
         private void printDocument1_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
+            e.Graphics.PageUnit = GraphicsUnit.Point;//sous Mono le texte est placé en points : on dessine en points,
+            e.Graphics.ScaleTransform(0.72f, 0.72f);//à l'échelle du 1/100 de pouce
             DrawAll(e.Graphics);
 
         }

@@ -353,7 +353,7 @@ namespace Logiciel
                 g.FillRectangle(new SolidBrush(m_LC.Columns[1].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)m_LC.Columns[1].Width / coef), (int)((float)m_LC.Rows[i].Height / coef))));
                 if (m_LC[1, i].Value != null)
                 {
-                    g.DrawString(m_LC[0, i].Value.ToString() + " - " + m_LC[1, i].Value.ToString(), T, Brushes.Black, a + (int)(10 / coef), b + (int)((m_LC.Rows[i].Height / 2 - 6) / coef), new StringFormat());
+                    g.DrawString(m_LC[0, i].Value + " - " + m_LC[1, i].Value, T, Brushes.Black, a + (int)(10 / coef), b + (int)((m_LC.Rows[i].Height / 2 - 6) / coef), new StringFormat());
                 }
                 a += (int)((float)m_LC.Columns[1].Width / coef);
                 b += (int)((float)m_LC.Rows[i].Height / coef);

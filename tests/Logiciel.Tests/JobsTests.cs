@@ -172,6 +172,7 @@ namespace Logiciel.Tests
         public void Print_FormatChoiceSetsPaperAndScale()
         {
             Form1 f = Doc();
+            f.m_LC[0, 1].Value = null;
             Actualisation a = OpenAR(f);
             Format2 d = new Format2(a);
             Assert.True(((RadioButton)Get(d, "radioButton3")).Checked);

@@ -260,6 +260,7 @@ namespace Logiciel
                 m_Column++;
                 this.dataGridView1.Columns[m_Column - 1].HeaderText = "A/R " + (m_Column).ToString();
                 this.dataGridView1.Columns[m_Column - 1].Name = "A/R" + (m_Column).ToString();
+                this.dataGridView1.Columns[m_Column - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
                 for (int k = 0; k < ro; k++)
                 {
                     this.dataGridView1[m_Column - 1, k].Value = new object();
@@ -284,6 +285,7 @@ namespace Logiciel
         {
             Format2 T = new Format2(this);
             T.ShowDialog();
+            T.Dispose();
             printDialog1.Document = printDocument1;
             DialogResult result = printDialog1.ShowDialog();
             if (result == DialogResult.OK)

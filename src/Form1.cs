@@ -135,17 +135,20 @@ namespace Logiciel
             this.Column1.HeaderText = "N°";
             this.Column1.Name = "Column1";
             this.Column1.Width = 60;
+            this.Column1.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // 
             // Column2
             // 
             this.Column2.HeaderText = "Intitulé";
             this.Column2.Name = "Column2";
             this.Column2.Width = 250;
+            this.Column2.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // 
             // Column3
             // 
             this.Column3.HeaderText = "Montant";
             this.Column3.Name = "Column3";
+            this.Column3.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // 
             // saveFileDialog1
             // 
@@ -278,32 +281,36 @@ namespace Logiciel
 
         public void OpenFile(string path)
         {
-            System.IO.StreamReader File = new System.IO.StreamReader(path);
-            if (m_Actualisation != null)
-                m_Actualisation.Dispose();
-            m_Actualisation = null;
-            textBox1.Text = File.ReadLine();
-            m_LC.Rows.Clear();
-            int ro = int.Parse(File.ReadLine());
-            for (int i = 0; i < ro; i++)
+            using (System.IO.StreamReader File = new System.IO.StreamReader(path))
             {
-                m_LC.Rows.Add();
-                for (int j = 0; j < m_LC.ColumnCount; j++)
+                if (m_Actualisation != null)
+                    m_Actualisation.Dispose();
+                m_Actualisation = null;
+                textBox1.Text = File.ReadLine();
+                m_LC.Rows.Clear();
+                int ro = int.Parse(File.ReadLine());
+                for (int i = 0; i < ro; i++)
                 {
-                    string u = File.ReadLine();
-                    m_LC[j, i].Value = (u == "N" ? null : u);
+                    m_LC.Rows.Add();
+                    for (int j = 0; j < m_LC.ColumnCount; j++)
+                    {
+                        string u = File.ReadLine();
+                        m_LC[j, i].Value = (u == "N" ? null : u);
+                    }
                 }
+                SynchronizeActualisation();
+                m_Actualisation.Open(File);
             }
-            SynchronizeActualisation();
-            m_Actualisation.Open(File);
-            File.Close();
             m_Modification = false;
         }
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (m_Modification && MessageBox.Show("Enregistrer les modifications ?", "Enregistrer", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            {
                 button2_Click(sender, e);
+                e.Cancel = m_Modification;//enregistrement annulé : la fenêtre reste ouverte
+            }
         }
     }
 }

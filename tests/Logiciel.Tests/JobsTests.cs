@@ -20,16 +20,17 @@ namespace Logiciel.Tests
         // un clic : le gestionnaire du bouton, comme l'appelle le formulaire
         static void Click(object form, string handler) { form.GetType().GetMethod(handler, Any).Invoke(form, new object[] { null, EventArgs.Empty }); }
 
-        // répond r à la fenêtre modale que l'action ouvre ; rend 1 si elle s'est ouverte, 0 sinon
-        static int Answer(DialogResult r, Action action)
+        // répond r[0], r[1]... aux fenêtres modales que l'action ouvre l'une après l'autre ; rend le nombre de réponses données
+        static int Answer(Action action, params DialogResult[] r)
         {
             int n = 0;
+            Form last = null;
             Timer t = new Timer();
             t.Interval = 50;
             t.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms)
-                    if (f.Modal) { t.Stop(); n++; f.DialogResult = r; return; }
+                    if (f.Modal && f != last) { last = f; f.DialogResult = r[n++]; if (n == r.Length) t.Stop(); return; }
             };
             t.Start();
             action();
@@ -47,7 +48,7 @@ namespace Logiciel.Tests
 
         static Actualisation OpenAR(Form1 f)
         {
-            Assert.Equal(1, Answer(DialogResult.Cancel, () => Click(f, "button1_Click")));
+            Assert.Equal(1, Answer(() => Click(f, "button1_Click"), DialogResult.Cancel));
             return f.m_Actualisation;
         }
 
@@ -68,6 +69,8 @@ namespace Logiciel.Tests
         public void ARWindow_RowsFollowContractsAndKeepValues()
         {
             Form1 f = Doc();
+            foreach (DataGridViewColumn c in f.m_LC.Columns)
+                Assert.Equal(DataGridViewColumnSortMode.NotSortable, c.SortMode);
             Actualisation a = OpenAR(f);
             Assert.Equal("Contrats - Actualisations / Révisions", a.Text);
             Assert.Equal(3, a.dataGridView1.RowCount);
@@ -121,7 +124,7 @@ namespace Logiciel.Tests
         public void AddAndRemoveColumns_AskBeforeRemovingAndNeverRemoveFirst()
         {
             Actualisation a = OpenAR(Doc());
-            Assert.Equal(0, Answer(DialogResult.Yes, () => Click(a, "button2_Click")));
+            Assert.Equal(0, Answer(() => Click(a, "button2_Click"), DialogResult.Yes));
             Assert.Equal(2, a.dataGridView1.ColumnCount);
 
             Click(a, "button1_Click_1");
@@ -130,9 +133,9 @@ namespace Logiciel.Tests
             Assert.Equal("0", Cell(a, 1, 1));
             a.dataGridView1[1, 0].Value = "5";
 
-            Assert.Equal(1, Answer(DialogResult.No, () => Click(a, "button2_Click")));
+            Assert.Equal(1, Answer(() => Click(a, "button2_Click"), DialogResult.No));
             Assert.Equal(3, a.dataGridView1.ColumnCount);
-            Assert.Equal(1, Answer(DialogResult.Yes, () => Click(a, "button2_Click")));
+            Assert.Equal(1, Answer(() => Click(a, "button2_Click"), DialogResult.Yes));
             Assert.Equal(2, a.dataGridView1.ColumnCount);
             Assert.Equal("TOTAL", a.dataGridView1.Columns[1].HeaderText);
             Assert.Equal("0", Cell(a, 1, 0));
@@ -216,9 +219,14 @@ namespace Logiciel.Tests
             Assert.Null(g.m_LC[2, 1].Value);
             Actualisation b = OpenAR(g);
             Assert.Equal("A/R 2", b.dataGridView1.Columns[1].HeaderText);
+            Assert.Equal(DataGridViewColumnSortMode.NotSortable, b.dataGridView1.Columns[1].SortMode);
             Assert.Equal("100", Cell(b, 0, 0));
             Assert.Equal("107.5", Cell(b, 2, 2));
             Assert.False(Modified());
+
+            File.WriteAllText(path, "ACME\r\n2\r\n1");
+            Assert.ThrowsAny<Exception>(() => g.OpenFile(path));
+            File.WriteAllText(path, "");
         }
 
         [Fact]
@@ -226,13 +234,15 @@ namespace Logiciel.Tests
         {
             Form1 f = Doc();
             f.Show();
-            Assert.Equal(1, Answer(DialogResult.No, () => f.Close()));
+            Assert.Equal(2, Answer(() => f.Close(), DialogResult.Yes, DialogResult.Cancel));
+            Assert.False(f.IsDisposed);
+            Assert.Equal(1, Answer(() => f.Close(), DialogResult.No));
             Assert.True(f.IsDisposed);
 
             f = Doc();
             f.SaveFile(Path.GetTempFileName());
             f.Show();
-            Assert.Equal(0, Answer(DialogResult.No, () => f.Close()));
+            Assert.Equal(0, Answer(() => f.Close(), DialogResult.No));
             Assert.True(f.IsDisposed);
         }
     }

@@ -334,14 +334,14 @@ namespace Logiciel
             Font T = new Font("Arial", 10 / coef);
             int a = 0;//largeur de la cellule
             int b = 0;//longeur de la cellule
-            g.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(new Point(a, b), new Size((int)((float)m_LC.Columns[1].Width / coef), (int)(50 / coef))));
+            g.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(new Point(a, b), new Size((int)(m_LC.Columns[1].Width / coef), (int)(50 / coef))));
             g.DrawString((m_LC.Columns[0].HeaderText + " - " + m_LC.Columns[1].HeaderText), T, Brushes.Black, a + (int)(5 / coef), b + (int)(3 / coef), new StringFormat());
-            a += (int)((float)m_LC.Columns[1].Width / coef);
+            a += (int)(m_LC.Columns[1].Width / coef);
             for (int i = 0; i < dataGridView1.ColumnCount; i++)
             {
-                g.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(new Point(a, b), new Size((int)((float)dataGridView1.Columns[i].Width / coef), (int)(50 / coef))));
+                g.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(new Point(a, b), new Size((int)(dataGridView1.Columns[i].Width / coef), (int)(50 / coef))));
                 g.DrawString(dataGridView1.Columns[i].HeaderText, T, Brushes.Black, a + (int)(5 / coef), b + (int)(3 / coef), new StringFormat());
-                a += (int)((float)dataGridView1.Columns[i].Width / coef);
+                a += (int)(dataGridView1.Columns[i].Width / coef);
             }
             b += (int)(50 / coef);
             g.DrawLine(new Pen(Color.Black, 1), 0, b, a, b);
@@ -350,15 +350,15 @@ namespace Logiciel
             for (int i = 0; i < m_LC.RowCount; i++)//première partie du tableau dont les données sont dans l'onglet contrats
             {
                 a = 0;
-                g.FillRectangle(new SolidBrush(m_LC.Rows[i].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)m_LC.Columns[1].Width / coef), (int)((float)m_LC.Rows[i].Height / coef))));
-                g.FillRectangle(new SolidBrush(m_LC[1, i].Style.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)m_LC.Columns[1].Width / coef), (int)((float)m_LC.Rows[i].Height / coef))));
-                g.FillRectangle(new SolidBrush(m_LC.Columns[1].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)m_LC.Columns[1].Width / coef), (int)((float)m_LC.Rows[i].Height / coef))));
+                g.FillRectangle(new SolidBrush(m_LC.Rows[i].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)(m_LC.Columns[1].Width / coef), (int)(m_LC.Rows[i].Height / coef))));
+                g.FillRectangle(new SolidBrush(m_LC[1, i].Style.BackColor), new Rectangle(new Point(a, b), new Size((int)(m_LC.Columns[1].Width / coef), (int)(m_LC.Rows[i].Height / coef))));
+                g.FillRectangle(new SolidBrush(m_LC.Columns[1].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)(m_LC.Columns[1].Width / coef), (int)(m_LC.Rows[i].Height / coef))));
                 if (m_LC[1, i].Value != null)
                 {
                     g.DrawString(m_LC[0, i].Value + " - " + m_LC[1, i].Value, T, Brushes.Black, a + (int)(10 / coef), b + (int)((m_LC.Rows[i].Height / 2 - 6) / coef), new StringFormat());
                 }
-                a += (int)((float)m_LC.Columns[1].Width / coef);
-                b += (int)((float)m_LC.Rows[i].Height / coef);
+                a += (int)(m_LC.Columns[1].Width / coef);
+                b += (int)(m_LC.Rows[i].Height / coef);
                 g.DrawLine(new Pen(Color.Black, 1), 0, b, a, b);
             }
             int temp2 = a;
@@ -368,34 +368,34 @@ namespace Logiciel
                 a = temp2;
                 for (int i = 0; i < dataGridView1.ColumnCount; i++)
                 {
-                    g.FillRectangle(new SolidBrush(dataGridView1.Rows[j].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)dataGridView1.Columns[i].Width / coef), (int)((float)dataGridView1.Rows[j].Height / coef))));
-                    g.FillRectangle(new SolidBrush(dataGridView1[i, j].Style.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)dataGridView1.Columns[i].Width / coef), (int)((float)dataGridView1.Rows[j].Height / coef))));
-                    g.FillRectangle(new SolidBrush(dataGridView1.Columns[i].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)((float)dataGridView1.Columns[i].Width / coef), (int)((float)dataGridView1.Rows[j].Height / coef))));
+                    g.FillRectangle(new SolidBrush(dataGridView1.Rows[j].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)(dataGridView1.Columns[i].Width / coef), (int)(dataGridView1.Rows[j].Height / coef))));
+                    g.FillRectangle(new SolidBrush(dataGridView1[i, j].Style.BackColor), new Rectangle(new Point(a, b), new Size((int)(dataGridView1.Columns[i].Width / coef), (int)(dataGridView1.Rows[j].Height / coef))));
+                    g.FillRectangle(new SolidBrush(dataGridView1.Columns[i].DefaultCellStyle.BackColor), new Rectangle(new Point(a, b), new Size((int)(dataGridView1.Columns[i].Width / coef), (int)(dataGridView1.Rows[j].Height / coef))));
 
                     if (dataGridView1[i, j].Value != null)
                     {
                         g.DrawString(dataGridView1[i, j].Value.ToString(), T, Brushes.Black, a + (int)(10 / coef), b + (int)((dataGridView1.Rows[j].Height / 2 - 6) / coef), new StringFormat());
                     }
-                    a += (int)((float)dataGridView1.Columns[i].Width / coef);
+                    a += (int)(dataGridView1.Columns[i].Width / coef);
                 }
-                b += (int)((float)dataGridView1.Rows[j].Height / coef);
+                b += (int)(dataGridView1.Rows[j].Height / coef);
                 g.DrawLine(new Pen(Color.Black, 1), 0, b, a, b);
             }
             a = 0;//on dessine les traits verticaux
             for (int i = 1; i < m_LC.ColumnCount - 1; i++)
             {
-                a += (int)((float)m_LC.Columns[i].Width / coef);
+                a += (int)(m_LC.Columns[i].Width / coef);
                 g.DrawLine(new Pen(Color.Black, 1), a, 0, a, b);
             }
             for (int i = 0; i < dataGridView1.ColumnCount; i++)
             {
-                a += (int)((float)dataGridView1.Columns[i].Width / coef);
+                a += (int)(dataGridView1.Columns[i].Width / coef);
                 g.DrawLine(new Pen(Color.Black, 1), a, 0, a, b);
             }
             DateTime D;
             string T2; D = new DateTime(DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day);
             T2 = m_OngletName + " - Par \"" + m_CompanyName + "\" le " + D.ToShortDateString();
-            g.DrawString(T2, T, Brushes.Black, 10, b + (int)((float)6 / coef), new StringFormat());//on dessine le pied de page
+            g.DrawString(T2, T, Brushes.Black, 10, b + (int)(6 / coef), new StringFormat());//on dessine le pied de page
 
         }
 

@@ -165,7 +165,6 @@ namespace Logiciel
             this.dataGridView1.Columns[m_Column - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
             for (int i = 0; i < m_Rows; i++)
             {
-                this.dataGridView1[m_Column - 1, i].Value = new object();
                 this.dataGridView1[m_Column - 1, i].Value = "0";
             }
             m_Ready = true;
@@ -263,7 +262,6 @@ namespace Logiciel
                 this.dataGridView1.Columns[m_Column - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
                 for (int k = 0; k < ro; k++)
                 {
-                    this.dataGridView1[m_Column - 1, k].Value = new object();
                     this.dataGridView1[m_Column - 1, k].Value = "0";
                 }
             }
@@ -392,9 +390,7 @@ namespace Logiciel
                 a += (int)(dataGridView1.Columns[i].Width / coef);
                 g.DrawLine(new Pen(Color.Black, 1), a, 0, a, b);
             }
-            DateTime D;
-            string T2; D = new DateTime(DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day);
-            T2 = m_OngletName + " - Par \"" + m_CompanyName + "\" le " + D.ToShortDateString();
+            string T2 = m_OngletName + " - Par \"" + m_CompanyName + "\" le " + DateTime.Today.ToShortDateString();
             g.DrawString(T2, T, Brushes.Black, 10, b + (int)(6 / coef), new StringFormat());//on dessine le pied de page
 
         }

@@ -330,8 +330,8 @@ namespace Logiciel
             else
                 coef = coefH;
             Font T = new Font("Arial", 10 / coef);
-            int a = 0;//largeur de la cellule
-            int b = 0;//longeur de la cellule
+            int a = 0;//abscisse de la cellule
+            int b = 0;//ordonnée de la cellule
             g.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(new Point(a, b), new Size((int)(m_LC.Columns[1].Width / coef), (int)(50 / coef))));
             g.DrawString((m_LC.Columns[0].HeaderText + " - " + m_LC.Columns[1].HeaderText), T, Brushes.Black, a + (int)(5 / coef), b + (int)(3 / coef), new StringFormat());
             a += (int)(m_LC.Columns[1].Width / coef);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Logiciel.Tests
 {
-    public class JobsTests
+    public class LogicielTests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
